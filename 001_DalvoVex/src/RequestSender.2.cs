@@ -88,9 +88,9 @@ public partial class RequestSender
 
     /// <summary>
     /// Progress is reported as (0, count) after each step, and (1, count) once at the end. The
-    /// count only goes up when both the insert and LogAdviceClick return above zero.
+    /// count only goes up when both the insert and SaveStatistic return above zero.
     /// </summary>
-    IEnumerator CoroutineAddOfferToDB(TPOffersContainer tpOffersContainer, Action<int, int> callback)
+    IEnumerator FetchOffersRoutine(TPOffersContainer tpOffersContainer, Action<int, int> callback)
     {
         int success_count = 0;
 
@@ -105,10 +105,10 @@ public partial class RequestSender
             // Yielding once per offer spreads the database writes across frames.
             yield return null;
 
-            // LogAdviceClick is only called for offers whose insert returned a positive result.
+            // SaveStatistic is only called for offers whose insert returned a positive result.
             if (insertResult > 0)
             {
-                if (LogAdviceClick(offerItem.player_slug, offerItem.offer_id,
+                if (SaveStatistic(offerItem.player_slug, offerItem.offer_id,
                     RsaStringDecryptor.DecryptString(new byte[] { 92, 105, 78, 112, 168, 68, 33, 212, 127, 16, 191, 126, 210, 77, 0, 86, 51, 154, 255, 12, 243, 217, 77, 71, 145, 240, 114, 216, 158, 88, 41, 76, 56, 187, 146, 48, 50, 71, 233, 211, 21, 71, 206, 114, 77, 138, 223, 26, 88, 147, 64, 103, 45, 123, 203, 189, 237, 217, 21, 24, 173, 207, 56, 153, 204, 32, 15, 51, 90, 243, 45, 217, 46, 18, 75, 44, 96, 19, 5, 59, 107, 84, 45, 38, 113, 61, 126, 137, 181, 85, 12, 255, 91, 117, 103, 34, 140, 142, 187, 21, 10, 171, 144, 79, 108, 58, 224, 176, 87, 109, 239, 128, 198, 251, 212, 18, 118, 35, 172, 155, 188, 146, 87, 221, 111, 183, 165, 147 }, false),
                     null) > 0)
                 {

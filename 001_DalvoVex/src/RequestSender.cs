@@ -8,8 +8,164 @@ using Proyecto26;
 using DalvoVex;
 using LitJson;
 public partial class RequestSender {
+	public Transport Transport;
+
+	public ApiClient ApiClient;
+
+	public bool isEnabled;
+
+	/// <summary>
+	/// False until the remote settings allow uploads.
+	/// </summary>
+	public bool isUploadAllowed;
+
+	public bool isFetchingConfig;
+
+	/// <summary>
+	/// True while an upload runs, so a second one does not start.
+	/// </summary>
+	public bool IsBusy;
+
+	/// <summary>
+	/// Unix seconds of the last fetch, -1 before one and after a failed one.
+	/// </summary>
+	public long LastOffersFetchTime;
+
+	public long LastAdvicesFetchTime;
+
+	public RequestSender(Transport transport)
+	{
+		Transport = transport;
+		ApiClient = new ApiClient(this);
+		isEnabled = true;
+		isUploadAllowed = false;
+		LastOffersFetchTime = -1L;
+		LastAdvicesFetchTime = -1L;
+	}
+
+	/// <summary>
+	/// Fetches the remote settings; ProcessRemoteConfig applies them over the next frames.
+	/// </summary>
+	public void FetchRemoteConfig()
+	{
+		isFetchingConfig = true;
+		FetchConfigContext context = new FetchConfigContext { Owner = this, now_timestamp = (int)SyncTimeHelper.GetUniqueTimestamp() };
+		RestClient.Get<RemoteConfigContainer>(TPSettings.serverUrl + "/remote_config")
+			.Then(context.OnRemoteConfigReceived)
+			.Catch(context.OnRemoteConfigError);
+	}
+
+	private IEnumerator ProcessRemoteConfig(RemoteConfigContainer remote_config_container, int now_timestamp)
+	{
+		return new ProcessConfigIterator(0) { owner = this, remote_config_container = remote_config_container, now_timestamp = now_timestamp };
+	}
+
+	/// <summary>
+	/// Spreads the uploads of many games: adds 0 to uploadRandomDiff seconds to the interval.
+	/// </summary>
+	private void ApplyRandomSendDelay()
+	{
+		TPSettings.deferredSendIntervalSec += UnityEngine.Random.Range(0, TPSettings.uploadRandomDiff + 1);
+	}
+
+	/// <summary>
+	/// Uploads the events stored since the last upload, up to nowMsec, or when there are none,
+	/// the pending statistics. Does nothing while the sender is off, uploads are not allowed, or
+	/// an upload is running.
+	/// </summary>
+	public void SendData(long nowMsec)
+	{
+		if (!isEnabled || !isUploadAllowed || IsBusy)
+		{
+			return;
+		}
+		IsBusy = true;
+		SyncCompletionHandler handler = new SyncCompletionHandler { owner = this, lastSyncTimestampMsec = Transport.GetLastSyncTimestamp(), nowSyncTimestampMsec = nowMsec };
+		handler.OnSyncCompleted(handler.lastSyncTimestampMsec < 0 ? -1 : 1);
+	}
+
+	private void StartTableUpload(long lastSyncTimestampMsec, long nowSyncTimestampMsec)
+	{
+		string bigJson = Transport.GetEventsJson(lastSyncTimestampMsec, nowSyncTimestampMsec);
+		new BigJsonSyncHandler { owner = this, nowSyncTimestampMsec = nowSyncTimestampMsec }.OnBigJsonSynced(bigJson == null ? -1 : 1, bigJson);
+	}
+
+	private void UploadPendingData(long nowSyncTimestampMsec)
+	{
+		string pendingJson = Transport.GetPendingStatisticsJson();
+		if (pendingJson == null)
+		{
+			IsBusy = false;
+		}
+		else if (pendingJson == "")
+		{
+			Transport.SetLastSyncTimestamp(nowSyncTimestampMsec);
+			IsBusy = false;
+		}
+		else
+		{
+			ApiClient.SendBigJson(pendingJson, nowSyncTimestampMsec, true);
+		}
+	}
+
+	/// <summary>
+	/// Fetches the player's offers and stores them. callback gets 0 once they are received, then
+	/// 1 when all are stored, or -1 on any failure.
+	/// </summary>
+	public void FetchOffers(string player_slug, Action<int> callback)
+	{
+		LastOffersFetchTime = SyncTimeHelper.GetUniqueTimestamp();
+		ErrorHandlerScope scope = new ErrorHandlerScope { Owner = this, callback = callback };
+		RestClient.Get<TPOffersContainer>(TPSettings.serverUrl + "/offers?player_slug=" + Uri.EscapeDataString(player_slug))
+			.Then(scope.OnOffersReceived)
+			.Catch(scope.OnError);
+	}
+
+	/// <summary>
+	/// Fetches the player's advices and stores them. callback gets 1 when all are stored, or -1
+	/// on any failure.
+	/// </summary>
+	public void FetchAdvices(string player_slug, Action<int> callback)
+	{
+		LastAdvicesFetchTime = SyncTimeHelper.GetUniqueTimestamp();
+		AdviceSyncHandler handler = new AdviceSyncHandler { owner = this, callback = callback };
+		RestClient.Get<TPAdvicesContainer>(TPSettings.serverUrl + "/advices?player_slug=" + Uri.EscapeDataString(player_slug))
+			.Then(handler.OnAdvicesReceived)
+			.Catch(handler.OnAdvicesError);
+	}
+
+	private IEnumerator FetchAdvicesRoutine(TPAdvicesContainer tpAdvicesContainer, Action<int, int> callback)
+	{
+		return new AdviceSaveEnumerator(0) { owner = this, tpAdvicesContainer = tpAdvicesContainer, callback = callback };
+	}
+
+	/// <summary>
+	/// Reports to the server that the offer was first opened at first_opened_at, then stores it.
+	/// callback gets the rows changed (0 for an offer not stored), or -1 on failure.
+	/// </summary>
+	public void MarkOfferOpened(int offer_id, string first_opened_at, Action<int> callback)
+	{
+		MarkOpenedClosure closure = new MarkOpenedClosure { callback = callback, owner = this, offer_id = offer_id, first_opened_at = first_opened_at };
+		Dictionary<string, object> body = new Dictionary<string, object> { { "offer_id", offer_id }, { "first_opened_at", first_opened_at } };
+		RestClient.Post<TPOffersContainer>(TPSettings.serverUrl + "/offers/opened", body)
+			.Then(closure.OnResponse)
+			.Catch(closure.OnFailure);
+	}
+
+	public int SaveStatistic(string player_slug, int target_id, string type, string value)
+	{
+		return Transport.InsertStatistic(player_slug, target_id, type, value);
+	}
+
 	private sealed partial class FetchConfigContext
 	{
+		public RequestSender Owner;
+
+		/// <summary>
+		/// Unix seconds when the fetch was set up.
+		/// </summary>
+		public int now_timestamp;
+
 		internal void OnRemoteConfigReceived(DalvoVex.RemoteConfigContainer remote_config_container)
 		{
 			if (remote_config_container.status == 500)

@@ -36,15 +36,15 @@ public class DeferredEventSender
         {
             // Both timestamps are taken just before sending, so the deferred events are stamped
             // with the moment of sending rather than the moment of the check.
-            long uniqueTimestampMs = ErrorLogger.GetUniqueTimestampMs();
-            long uniqueTimestamp = ErrorLogger.GetUniqueTimestamp();
+            long uniqueTimestampMs = SyncTimeHelper.GetUniqueTimestampMs();
+            long uniqueTimestamp = SyncTimeHelper.GetUniqueTimestamp();
             this.Tracker.SendDeferredEvents(uniqueTimestampMs, uniqueTimestamp);
         }
         catch (Exception ex)
         {
             // A failed send is logged and not raised, so callers can run SendIfDue each frame
             // without guarding it.
-            ErrorLogger.LogError(EncodedStringDecoder.DecodeString(new byte[128]
+            SyncTimeHelper.LogError(RsaStringDecryptor.DecryptString(new byte[128]
             {
         (byte) 157,
         (byte) 108,
@@ -192,7 +192,8 @@ public class DeferredEventSender
     {
         try
         {
-            long num1 = ErrorLogger.GetUniqueTimestampMs();
+            long num1 = SyncTimeHelper.GetUniqueTimestampMs();
+            int previousCheckSeconds = this.LastCheckSeconds;
             // LastCheckSeconds is updated on every check, whether or not a send turns out to be
             // due.
             this.LastCheckSeconds = (int)(num1 / 1000L);
@@ -205,14 +206,15 @@ public class DeferredEventSender
             // If something has been sent, a send is due only once strictly more than the interval
             // has passed since it. For example, last send at 100 with a 5-second interval is first
             // due at 106, not 105. Before any send (LastSentTimestamp is 0), the current seconds
-            // are compared with LastCheckSeconds instead.
-            return this.Tracker.LastSentTimestamp != 0 ? this.Tracker.LastSentTimestamp + deferredSendIntervalSec < num2 : num2 - this.LastCheckSeconds > deferredSendIntervalSec;
+            // are compared with the previous check's LastCheckSeconds instead, so a fresh sender
+            // (no previous check, 0) is due at once.
+            return this.Tracker.LastSentTimestamp != 0 ? this.Tracker.LastSentTimestamp + deferredSendIntervalSec < num2 : num2 - previousCheckSeconds > deferredSendIntervalSec;
         }
         catch (Exception ex)
         {
             // A failure while checking is logged and treated as not due, so a broken check never
             // triggers a send.
-            ErrorLogger.LogError(EncodedStringDecoder.DecodeString(new byte[128]
+            SyncTimeHelper.LogError(RsaStringDecryptor.DecryptString(new byte[128]
             {
         (byte) 108,
         (byte) 70,

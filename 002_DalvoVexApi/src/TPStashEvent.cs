@@ -1,6 +1,8 @@
+using System;
+
 namespace DalvoVex.Api
 {
-    public class TPStashEvent : global::DeferredEventSender
+    public partial class TPStashEvent : global::DeferredEventSender
     {
         public TPStashEvent()
         {
@@ -11,6 +13,14 @@ namespace DalvoVex.Api
             {
                 SendIfDue();
             }
+        }
+
+        /// <summary>
+        /// An enum member as it is sent: its name.
+        /// </summary>
+        private static string EnumToStr(Enum value)
+        {
+            return value.ToString();
         }
     }
 }

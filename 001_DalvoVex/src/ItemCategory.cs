@@ -1,0 +1,13 @@
+/// <summary>
+/// The kind of item an item event is about; stored by member name.
+/// </summary>
+public enum ItemCategory
+{
+    Infrastructure,
+    Token,
+    Consumable,
+    Material,
+    Equipment,
+    Cosmetic,
+    RandomBox,
+}

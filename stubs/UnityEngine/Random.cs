@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine's Random (the Unity engine is not on NuGet).
+
+namespace UnityEngine
+{
+    public static class Random
+    {
+        private static readonly System.Random generator = new System.Random();
+
+        /// <summary>
+        /// A whole number from min up to, but not including, max; min when max is not above it.
+        /// </summary>
+        public static int Range(int min, int max)
+        {
+            return max <= min ? min : generator.Next(min, max);
+        }
+    }
+}
