@@ -25,7 +25,10 @@ namespace DalvoVex.Tests
 
         protected SdkTest()
         {
+            // Back to the settings' initial values; fields left at their default have none.
             typeof(TPSettings).TypeInitializer.Invoke(null, null);
+            TPSettings.staticTP = null;
+            TPSettings.lastRemoteConfigCheckTimestamp = 0;
             int port = FreePort();
             server = new StandInServer(port, Folder);
             TPSettings.serverUrl = "http://localhost:" + port;
