@@ -25,10 +25,17 @@ namespace DalvoVex.Tests
 
         protected SdkTest()
         {
-            // Back to the settings' initial values; fields left at their default have none.
-            typeof(TPSettings).TypeInitializer.Invoke(null, null);
+            // Back to the settings' initial values, which the remote settings and earlier tests change.
             TPSettings.staticTP = null;
             TPSettings.lastRemoteConfigCheckTimestamp = 0;
+            TPSettings.deferredSendIntervalSec = DalvoVexSettings.DeferredSendIntervalSec;
+            TPSettings.uploadRandomDiff = DalvoVexSettings.DeferredSendIntervalSec / 2;
+            TPSettings.getRemoteConfigInterval = 3600;
+            TPSettings.offline_limit = 0;
+            TPSettings.bot_limit = 0;
+            TPSettings.uploadFailLimit = 3;
+            TPSettings.pauseUploadForHour = 1;
+            TPSettings.uploadRowsLimit = 0;
             int port = FreePort();
             server = new StandInServer(port, Folder);
             TPSettings.serverUrl = "http://localhost:" + port;
