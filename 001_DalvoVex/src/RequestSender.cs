@@ -577,11 +577,15 @@ public partial class RequestSender {
 					91, 60, 191, 26, 28, 13, 51, 75, 5, 204, 130, 93, 28, 56, 235, 22, 51, 72, 99, 228, 135, 244, 244, 98, 141, 213, 65, 240, 224, 165, 79, 16,
 					252, 196, 115, 43, 175, 84, 40, 254, 187, 140, 14, 226, 195, 54, 35, 74, 84, 247, 12, 75, 10, 230, 235, 237, 207, 36, 51, 244, 214, 157, 73, 43
 				}, false));
-				// When the server returns zero advices, no save routine starts and the callback is
-				// not called from this branch.
+				// When the server returns zero advices, no save routine starts: there is nothing to
+				// store, so the caller gets 1 at once.
 				if (callbackContext.tpAdvicesContainer.data.Length != 0)
 				{
 					Proyecto26.StaticCoroutine.StartCoroutine(owner.FetchAdvicesRoutine(callbackContext.tpAdvicesContainer, callbackContext.OnAdviceSaved));
+				}
+				else
+				{
+					callback(1);
 				}
 			}
 		}

@@ -75,8 +75,12 @@ namespace DalvoVex.Tests
         }
 
         [Fact]
-        public void FailedAdviceFetchReportsMinusOne()
+        public void EmptyAdviceFetchReportsOneAndFailedMinusOne()
         {
+            Serve("advices.json", "{\"status\":200,\"reason\":\"\",\"data\":[]}");
+            sender.FetchAdvices("p1", results.Add);
+            Frames();
+
             Serve("advices.json", ServerError);
             sender.FetchAdvices("p1", results.Add);
             Assert.Equal(-1L, sender.LastAdvicesFetchTime);
@@ -84,7 +88,7 @@ namespace DalvoVex.Tests
             NoServer();
             sender.FetchAdvices("p1", results.Add);
             Assert.Equal(-1L, sender.LastAdvicesFetchTime);
-            Assert.Equal(new[] { -1, -1 }, results);
+            Assert.Equal(new[] { 1, -1, -1 }, results);
         }
 
         [Fact]
