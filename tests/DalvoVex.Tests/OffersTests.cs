@@ -18,6 +18,8 @@ namespace DalvoVex.Tests
             {"advice_id":8,"player_slug":"p1","create_datetime":"2026-12-02","valid_until":"2031-01-01","model_name":"n","display_parameters":"d","recommendations":"r"}]}
             """;
 
+        private const string NoData = "{\"status\":200,\"reason\":\"\",\"data\":[]}";
+
         private const string ServerError = "{\"status\":500,\"reason\":\"down\",\"data\":[]}";
 
         private readonly RequestSender sender;
@@ -46,7 +48,7 @@ namespace DalvoVex.Tests
         [Fact]
         public void EmptyOrFailedOfferFetchStoresNothing()
         {
-            Serve("offers.json", "{\"status\":200,\"reason\":\"\",\"data\":[]}");
+            Serve("offers.json", NoData);
             sender.FetchOffers("p1", results.Add);
             Frames();
             Assert.Equal(new[] { 0 }, results);
@@ -77,7 +79,7 @@ namespace DalvoVex.Tests
         [Fact]
         public void EmptyAdviceFetchReportsOneAndFailedMinusOne()
         {
-            Serve("advices.json", "{\"status\":200,\"reason\":\"\",\"data\":[]}");
+            Serve("advices.json", NoData);
             sender.FetchAdvices("p1", results.Add);
             Frames();
 
