@@ -192,12 +192,12 @@ public class DeferredEventSender
     {
         try
         {
-            long num1 = SyncTimeHelper.GetUniqueTimestampMs();
+            long nowMsec = SyncTimeHelper.GetUniqueTimestampMs();
             int previousCheckSeconds = this.LastCheckSeconds;
             // LastCheckSeconds is updated on every check, whether or not a send turns out to be
             // due.
-            this.LastCheckSeconds = (int)(num1 / 1000L);
-            int num2 = (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
+            this.LastCheckSeconds = (int)(nowMsec / 1000L);
+            int nowSeconds = (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
             // The interval is clamped to at least one second. The clamp is written back into the
             // shared settings, so every later reader sees the corrected value too.
             if (DalvoVex.TPSettings.deferredSendIntervalSec < 1)
@@ -208,7 +208,7 @@ public class DeferredEventSender
             // due at 106, not 105. Before any send (LastSentTimestamp is 0), the current seconds
             // are compared with the previous check's LastCheckSeconds instead, so a fresh sender
             // (no previous check, 0) is due at once.
-            return this.Tracker.LastSentTimestamp != 0 ? this.Tracker.LastSentTimestamp + deferredSendIntervalSec < num2 : num2 - previousCheckSeconds > deferredSendIntervalSec;
+            return this.Tracker.LastSentTimestamp != 0 ? this.Tracker.LastSentTimestamp + deferredSendIntervalSec < nowSeconds : nowSeconds - previousCheckSeconds > deferredSendIntervalSec;
         }
         catch (Exception ex)
         {
