@@ -2,7 +2,7 @@ using System;
 
 namespace DalvoVex.Api
 {
-    public partial class TPStashEvent : global::DeferredEventSender
+    public partial class TPStashEvent : DeferredEventSender
     {
         public TPStashEvent()
         {

@@ -76,8 +76,7 @@ public partial class RequestSender
                 return;
             }
             // The callback receives whatever UpdateOfferOpened returns, unchanged.
-            int offerUpdateStatus = owner.Transport.UpdateOfferOpened(offer_id, first_opened_at);
-            callback.Invoke(offerUpdateStatus);
+            callback(owner.Transport.UpdateOfferOpened(offer_id, first_opened_at));
         }
 
         internal void OnFailure(Exception e)
