@@ -550,7 +550,7 @@ public partial class RequestSender {
 			callbackContext.handler = this;
 			callbackContext.tpAdvicesContainer = tpAdvicesContainer;
 			// On a 500 the last fetch time is set to -1 and the caller gets -1.
-			if (callbackContext.tpAdvicesContainer.status == 500)
+			if (tpAdvicesContainer.status == 500)
 			{
 				owner.LastAdvicesFetchTime = -1L;
 				SyncTimeHelper.DebugLog(RsaStringDecryptor.DecryptString(new byte[]
@@ -559,7 +559,7 @@ public partial class RequestSender {
 					192, 218, 107, 9, 167, 217, 236, 11, 66, 201, 100, 132, 120, 36, 247, 171, 128, 139, 73, 205, 253, 59, 51, 83, 7, 194, 143, 149, 3, 126, 93, 60,
 					167, 248, 194, 99, 121, 32, 146, 200, 195, 220, 177, 105, 229, 173, 51, 78, 25, 9, 120, 253, 29, 53, 66, 89, 11, 119, 239, 104, 68, 69, 64, 135,
 					16, 204, 121, 21, 123, 103, 3, 56, 211, 112, 84, 155, 228, 175, 114, 180, 8, 238, 114, 69, 37, 201, 11, 49, 95, 190, 54, 98, 13, 240, 45, 225
-				}, false) + callbackContext.tpAdvicesContainer.reason);
+				}, false) + tpAdvicesContainer.reason);
 				callback(-1);
 			}
 			else
@@ -570,7 +570,7 @@ public partial class RequestSender {
 					110, 60, 222, 212, 46, 146, 100, 105, 253, 163, 241, 60, 100, 150, 139, 125, 200, 80, 144, 212, 216, 224, 199, 231, 215, 219, 162, 48, 236, 107, 247, 118,
 					167, 206, 234, 113, 196, 17, 214, 112, 77, 115, 252, 188, 58, 186, 50, 18, 208, 224, 26, 17, 157, 190, 16, 130, 34, 246, 67, 255, 1, 241, 176, 35,
 					105, 88, 208, 130, 232, 223, 145, 4, 91, 201, 144, 63, 12, 188, 139, 58, 24, 158, 101, 24, 103, 177, 157, 68, 202, 190, 213, 76, 231, 122, 84, 94
-				}, false) + callbackContext.tpAdvicesContainer.data.Length + RsaStringDecryptor.DecryptString(new byte[]
+				}, false) + tpAdvicesContainer.data.Length + RsaStringDecryptor.DecryptString(new byte[]
 				{
 					102, 233, 240, 158, 90, 128, 200, 128, 25, 140, 149, 139, 109, 203, 90, 89, 228, 219, 22, 92, 198, 246, 156, 111, 100, 79, 48, 232, 246, 181, 84, 95,
 					242, 228, 41, 25, 12, 180, 66, 135, 54, 44, 49, 249, 81, 44, 83, 70, 246, 142, 91, 60, 84, 221, 43, 60, 59, 53, 41, 104, 53, 102, 82, 47,
@@ -579,9 +579,9 @@ public partial class RequestSender {
 				}, false));
 				// When the server returns zero advices, no save routine starts: there is nothing to
 				// store, so the caller gets 1 at once.
-				if (callbackContext.tpAdvicesContainer.data.Length != 0)
+				if (tpAdvicesContainer.data.Length != 0)
 				{
-					Proyecto26.StaticCoroutine.StartCoroutine(owner.FetchAdvicesRoutine(callbackContext.tpAdvicesContainer, callbackContext.OnAdviceSaved));
+					Proyecto26.StaticCoroutine.StartCoroutine(owner.FetchAdvicesRoutine(tpAdvicesContainer, callbackContext.OnAdviceSaved));
 				}
 				else
 				{
@@ -779,7 +779,7 @@ public partial class RequestSender {
 			countCheckScope.tpOffersContainer = tpOffersContainer;
 			// On a 500 the last fetch time is set to -1 and the caller gets -1, the same as for
 			// advices.
-			if (countCheckScope.tpOffersContainer.status == 500)
+			if (tpOffersContainer.status == 500)
 			{
 				Owner.LastOffersFetchTime = -1L;
 				SyncTimeHelper.DebugLog(RsaStringDecryptor.DecryptString(new byte[]
@@ -788,7 +788,7 @@ public partial class RequestSender {
 					111, 178, 198, 78, 199, 192, 90, 48, 128, 252, 162, 124, 203, 144, 11, 107, 32, 166, 15, 31, 97, 255, 253, 249, 173, 77, 190, 238, 207, 139, 172, 124,
 					216, 248, 44, 165, 229, 20, 154, 121, 200, 229, 231, 76, 74, 91, 171, 154, 193, 188, 138, 124, 186, 32, 98, 229, 34, 134, 241, 206, 66, 178, 8, 70,
 					200, 93, 150, 190, 21, 126, 22, 70, 144, 21, 107, 177, 144, 194, 86, 12, 104, 175, 67, 56, 22, 131, 5, 6, 55, 130, 137, 80, 253, 198, 210, 57
-				}, false) + countCheckScope.tpOffersContainer.reason);
+				}, false) + tpOffersContainer.reason);
 				callback(-1);
 			}
 			else
@@ -799,16 +799,16 @@ public partial class RequestSender {
 					230, 151, 138, 146, 244, 58, 193, 181, 187, 95, 52, 118, 153, 112, 198, 150, 142, 101, 235, 136, 88, 121, 167, 135, 48, 242, 223, 43, 249, 43, 106, 244,
 					243, 189, 50, 150, 233, 10, 248, 171, 80, 104, 119, 229, 30, 135, 247, 254, 221, 182, 147, 161, 219, 213, 179, 124, 246, 69, 232, 97, 255, 216, 252, 48,
 					43, 58, 98, 83, 233, 68, 113, 88, 210, 70, 155, 104, 199, 21, 101, 130, 207, 95, 58, 177, 61, 80, 239, 40, 122, 154, 240, 21, 56, 41, 116, 167
-				}, false) + countCheckScope.tpOffersContainer.data.Length + RsaStringDecryptor.DecryptString(new byte[]
+				}, false) + tpOffersContainer.data.Length + RsaStringDecryptor.DecryptString(new byte[]
 				{
 					74, 116, 231, 243, 173, 189, 36, 164, 85, 205, 245, 154, 216, 14, 125, 126, 32, 209, 20, 19, 170, 13, 191, 162, 216, 119, 255, 181, 29, 144, 103, 12,
 					117, 212, 185, 75, 14, 8, 222, 251, 133, 152, 98, 191, 122, 111, 177, 255, 137, 150, 239, 155, 237, 83, 228, 210, 66, 195, 234, 123, 167, 86, 9, 168,
 					232, 145, 12, 208, 209, 123, 70, 11, 160, 20, 185, 210, 124, 193, 198, 19, 24, 93, 207, 121, 190, 73, 226, 33, 149, 80, 225, 123, 72, 98, 104, 197,
 					227, 12, 163, 204, 127, 170, 180, 224, 5, 102, 211, 120, 11, 29, 167, 11, 176, 254, 201, 39, 48, 241, 179, 148, 254, 131, 55, 99, 172, 103, 235, 39
 				}, false));
-				if (countCheckScope.tpOffersContainer.data.Length != 0)
+				if (tpOffersContainer.data.Length != 0)
 				{
-					Proyecto26.StaticCoroutine.StartCoroutine(Owner.FetchOffersRoutine(countCheckScope.tpOffersContainer, countCheckScope.CheckResult));
+					Proyecto26.StaticCoroutine.StartCoroutine(Owner.FetchOffersRoutine(tpOffersContainer, countCheckScope.CheckResult));
 				}
 				// callback(0) is called straight after the save routine is started, not when it
 				// finishes. The result of the saves comes back through CheckResult.
