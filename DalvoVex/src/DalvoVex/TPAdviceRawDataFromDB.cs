@@ -3,13 +3,13 @@ using System;
 namespace DalvoVex
 {
     /* Advice raw data what comes from DB */
+    /// <summary>
+    /// Advice row as stored locally; unlike the server shape it has closed_count and no
+    /// player_slug.
+    /// </summary>
     [Serializable]
     public class TPAdviceRawDataFromDB
     {
-        /// <summary>
-        /// Advice row as stored locally; unlike the server shape it has closed_count and no
-        /// player_slug.
-        /// </summary>
         public int advice_id { get; set; }
 
         public string valid_until { get; set; }

@@ -18,7 +18,7 @@ namespace DalvoVex
     public class TPManifestContainer
     {
         /// <summary>
-        /// A status of 500 is handled as a server error by the offer-open path.
+        /// A status of 500 is handled as a server error by the upload path.
         /// </summary>
         public int status;
 
@@ -74,12 +74,12 @@ namespace DalvoVex
         public RemoteConfig data;
     }
 
+    /// <summary>
+    /// Server settings for uploads; the meaning of each unit is not defined here.
+    /// </summary>
     [Serializable]
     public class RemoteConfig
     {
-        /// <summary>
-        /// Server settings for uploads; the meaning of each unit is not defined here.
-        /// </summary>
         public bool is_active;
 
         public int upload_interval;

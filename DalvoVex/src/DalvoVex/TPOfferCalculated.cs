@@ -6,15 +6,15 @@ namespace DalvoVex
     [Serializable]
     public class TPOfferCalculated
     {
-        /// <summary>
-        /// Nullable so an offer can have no expiry value.
-        /// </summary>
         public int offer_id { get; set; }
 
         public string player_slug { get; set; }
 
         public string offer { get; set; }
 
+        /// <summary>
+        /// Nullable so an offer can have no expiry value.
+        /// </summary>
         public DateTime? offer_expires_in { get; set; }
 
         public bool has_opened { get; set; }

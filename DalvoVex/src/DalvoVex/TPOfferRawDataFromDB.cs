@@ -3,13 +3,13 @@ using System;
 namespace DalvoVex
 {
     /* Offer raw data what comes from DB */
+    /// <summary>
+    /// Offer row as stored locally, with retrieved_unix_timestamp in place of the server's
+    /// active flag.
+    /// </summary>
     [Serializable]
     public class TPOfferRawDataFromDB
     {
-        /// <summary>
-        /// Offer row as stored locally, with retrieved_unix_timestamp in place of the server's
-        /// active flag.
-        /// </summary>
         public int offer_id { get; set; }
 
         public string player_slug { get; set; }
