@@ -355,7 +355,7 @@ public partial class RequestSender {
 						// block.
 						lastUploadTimestamp = requestSender.Transport.GetLastUploadTimestamp();
 					}
-					catch (Exception o)
+					catch (Exception e)
 					{
 						requestSender.isEnabled = false;
 						requestSender.isFetchingConfig = false;
@@ -365,7 +365,7 @@ public partial class RequestSender {
 							92, 90, 102, 188, 220, 107, 32, 198, 109, 149, 147, 46, 68, 158, 80, 79, 45, 231, 18, 244, 120, 29, 82, 245, 91, 180, 58, 15, 91, 51, 74, 22,
 							15, 250, 71, 204, 79, 11, 231, 185, 40, 242, 132, 44, 160, 94, 230, 171, 67, 196, 245, 132, 14, 3, 167, 148, 216, 205, 234, 254, 76, 61, 90, 126,
 							84, 206, 147, 152, 229, 117, 151, 181, 54, 115, 80, 136, 239, 206, 192, 235, 158, 243, 163, 208, 151, 195, 226, 187, 90, 109, 102, 187, 141, 1, 126, 202
-						}, false) + o.ToString() + RsaStringDecryptor.DecryptString(new byte[]
+						}, false) + e.ToString() + RsaStringDecryptor.DecryptString(new byte[]
 						{
 							30, 177, 46, 6, 210, 38, 122, 67, 88, 128, 122, 141, 207, 169, 127, 238, 1, 190, 220, 71, 81, 55, 162, 52, 104, 46, 42, 165, 177, 183, 221, 35,
 							113, 180, 203, 228, 240, 239, 215, 181, 151, 136, 134, 236, 245, 183, 203, 51, 126, 117, 62, 210, 221, 235, 193, 179, 147, 18, 153, 25, 88, 56, 86, 171,
