@@ -23,11 +23,11 @@ namespace DalvoVex.Api
             {
                 // All three Tracker calls always run in this order, even when an earlier one
                 // returns a low value; a failure in one does not stop the later ones.
-                int user_alive = Tracker.UserJoined(player_uuid);
-                int user_count = Tracker.UserCreated(player_uuid, null);
+                int user_joined_result = Tracker.UserJoined(player_uuid);
+                int user_created_result = Tracker.UserCreated(player_uuid, null);
                 // A character is recorded under DalvoVexKeyword._DUMMY_CHARACTER_ID_ so that a
                 // joining player has a character-level record before any real character exists.
-                int user_with_character_count = Tracker.CharacterCreated(player_uuid, DalvoVexKeyword._DUMMY_CHARACTER_ID_,
+                int character_created_result = Tracker.CharacterCreated(player_uuid, DalvoVexKeyword._DUMMY_CHARACTER_ID_,
                     RsaStringDecryptor.DecryptString(new byte[]{ 12, 50, 218, 28, 100, 107, 181, 90, 109, 37, 191, 170, 209, 250, 60, 196, 112, 105, 116, 213, 108, 242, 74, 103, 110, 6, 176, 84, 178, 89, 86, 170, 138, 169, 43, 147, 233, 225, 64, 235, 123, 128, 177, 70, 11, 104, 199, 229, 188, 198, 166, 164, 202, 132, 61, 28, 170, 241, 20, 99, 2, 174, 217, 242, 205, 252, 54, 183, 12, 0, 219, 141, 230, 146, 214, 38, 240, 215, 104, 24, 194, 74, 15, 218, 3, 180, 213, 124, 101, 233, 9, 222, 72, 36, 119, 167, 95, 219, 219, 66, 255, 106, 168, 128, 242, 138, 185, 180, 237, 40, 219, 202, 142, 66, 24, 56, 86, 113, 211, 204, 200, 32, 7, 163, 190, 60, 226, 117 }, false),
                     RsaStringDecryptor.DecryptString(new byte[]{ 123, 160, 43, 200, 184, 111, 176, 187, 56, 134, 1, 114, 214, 238, 116, 137, 23, 245, 117, 53, 94, 193, 1, 175, 83, 5, 240, 229, 166, 112, 53, 13, 197, 11, 178, 126, 16, 196, 105, 160, 160, 200, 238, 88, 249, 198, 201, 56, 212, 51, 96, 79, 86, 54, 120, 60, 64, 172, 196, 159, 255, 1, 7, 91, 14, 246, 154, 52, 236, 186, 194, 54, 228, 46, 31, 120, 27, 23, 191, 24, 171, 122, 236, 180, 69, 17, 109, 107, 43, 208, 122, 36, 42, 129, 55, 253, 212, 225, 133, 112, 144, 58, 230, 194, 93, 216, 30, 105, 161, 222, 175, 245, 12, 79, 47, 81, 20, 8, 238, 43, 172, 76, 225, 109, 188, 65, 241, 225 }, false),
                     EnumToStr(entity.Join),
@@ -35,7 +35,7 @@ namespace DalvoVex.Api
 
                 // Join succeeds only when the three results sum to more than 2. For example, 1 + 1
                 // + 1 = 3 returns 1, while 1 + 1 + 0 = 2 or 1 + 1 + (-1) = 1 returns -1.
-                if (user_alive + user_count + user_with_character_count > 2)
+                if (user_joined_result + user_created_result + character_created_result > 2)
                 {
                     return 1;
                 }
